@@ -1,0 +1,9 @@
+namespace BaseUtility
+{
+    internal enum CertificateMatchCriteria
+    {
+        Thumbprint,
+        Issuer,
+        IssuedTo
+    }
+}
