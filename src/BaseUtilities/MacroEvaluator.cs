@@ -82,7 +82,7 @@ namespace BaseUtility
                     if (databaseDir.Equals(databaseMacroDir))
                     {
                         string databaseName = Path.GetFileName(connection);
-                        int index = databaseName.LastIndexOf(';');
+                        int index = databaseName.IndexOf(';');
                         if (index > 0)
                         {
                             databaseName = databaseName.Substring(0, index);
