@@ -88,6 +88,7 @@ namespace BaseUtility.Tests
 
         [Theory]
         [InlineData("AB1", "AB*", "*GH5*", false, true, "GH51")]
+        [InlineData("CD1", "*D1", "JK6*", false, true, "JK6")]
         [InlineData("APBPC", "*P*", "*XYZ*", false, true, "AXYZBXYZC")]
         [InlineData("ab1", "AB*", "CD*", false, true, "CD1")]
         [InlineData("ab1", "AB*", "CD*", true, false, "ab1")]
