@@ -94,6 +94,8 @@ namespace BaseUtility.Tests
         [InlineData("ab1", "AB*", "CD*", true, false, "ab1")]
         [InlineData("", "", "New", false, true, "New")]
         [InlineData("ab1", "", "New", false, false, "ab1")]
+        [InlineData("CD1", "AB", "*", false, false, "CD1")]
+        [InlineData("AB1", "*", "*", false, false, "AB1")]
         public void ReplaceNameReplacesWildcardMatches(string input, string oldName, string newName, bool caseSense, bool replaced, string output)
         {
             string result;
@@ -118,11 +120,13 @@ namespace BaseUtility.Tests
         [Fact]
         public void DatabaseVersionsAreComparedPartByPart()
         {
-            Assert.Equal(1000020003L, Utility.DBVerToLong("10.2.3"));
+            Assert.Equal(10000200030000L, Utility.DBVerToLong("10.2.3"));
             Assert.Equal(0L, Utility.DBVerToLong("1.2.3.4.5"));
             Assert.Equal(0L, Utility.DBVerToLong("10.12345"));
             Assert.False(Utility.IsPermitUpgradeDB("9.9.9"));
             Assert.True(Utility.IsPermitUpgradeDB("10.0.0"));
+            Assert.True(Utility.IsPermitUpgradeDB("10.1"));
+            Assert.False(Utility.IsPermitUpgradeDB("9.0.0.1"));
         }
 
         [Fact]

@@ -216,11 +216,11 @@ namespace BaseUtility
                     {
                         newname = newname.Substring(1);
                     }
-                    if (newname[newname.Length - 1] == '*' && oldname[oldname.Length - 1] != '*')
+                    if (newname.Length > 0 && newname[newname.Length - 1] == '*' && oldname[oldname.Length - 1] != '*')
                     {
                         newname = newname.Substring(0, newname.Length - 1);
                     }
-                    if (newname[0] == '*' && oldname[0] == '*' && newname[newname.Length - 1] == '*' && oldname[oldname.Length - 1] == '*')
+                    if (newname.Length > 1 && oldname.Length > 1 && newname[0] == '*' && oldname[0] == '*' && newname[newname.Length - 1] == '*' && oldname[oldname.Length - 1] == '*')
                     {
                         oldname = oldname.Substring(1, oldname.Length - 2);
                         newname = newname.Substring(1, newname.Length - 2);
@@ -276,6 +276,8 @@ namespace BaseUtility
                     return 0;
                 sb.Append(s[i].PadLeft(4, '0'));
             }
+            for (int i = s.Length; i < 4; i++)
+                sb.Append("0000");
             long result = 0;
             if (!long.TryParse(sb.ToString(), out result))
                 return 0;
