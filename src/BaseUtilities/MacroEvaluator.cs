@@ -54,8 +54,7 @@ namespace BaseUtility
             if (!m.Success)
                 return connection;
 
-            string evaluatedString = Regex.Replace(connection, Regex.Escape(m.Groups[1].ToString()), ExpandMacrosPath(m.Groups[1].ToString()));
-            return evaluatedString;
+            return Regex.Replace(connection, Regex.Escape(m.Groups[1].ToString()), ExpandMacrosPath(m.Groups[1].ToString()));
         }
 
         public static string ContractPathToMacro(string connection)
@@ -87,8 +86,7 @@ namespace BaseUtility
                         {
                             databaseName = databaseName.Substring(0, index);
                         }
-                        string evaluatedString = Regex.Replace(connection, Regex.Escape(m.Groups[1].ToString()), "$(_USTN_WORKSPACESTANDARDS)$(_USTN_APPLICATION)/Databases/" + databaseName);
-                        return evaluatedString;
+                        return Regex.Replace(connection, Regex.Escape(m.Groups[1].ToString()), "$(_USTN_WORKSPACESTANDARDS)$(_USTN_APPLICATION)/Databases/" + databaseName);
                     }
 
                 }
